@@ -1,0 +1,18 @@
+using System;
+
+namespace Umeng
+{
+    /// <summary>
+    /// Numbering starts at 1, so the default value 0 matches no named node type.
+    /// </summary>
+    public enum JSONNodeType
+    {
+        Array  = 1,
+        Object = 2,
+        String = 3,
+        Number = 4,
+        NullValue = 5,
+        Boolean = 6,
+        None = 7,
+    };
+}
