@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using System;
 
 public class AdaptManager : MonoSingleton<AdaptManager>
@@ -27,14 +26,27 @@ public class AdaptManager : MonoSingleton<AdaptManager>
 
     public void send(Consts.SENDTYPE type, int number1, int number2, int number3)
     {
+        GetActivity().Call("AdaptSend", (int)type, number1, number2, number3);
     }
 
     public void send(Consts.SENDTYPE type, byte[] data)
     {
+        GetActivity().Call("AdaptSendByte", (int)type, data);
     }
 
     public void send(Consts.SENDTYPE type, string data)
     {
+        GetActivity().Call("AdaptSendString", (int)type, data);
+    }
+
+    private AndroidJavaObject GetActivity()
+    {
+        if (_jo == null)
+        {
+            _jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            _jo = _jc.GetStatic<AndroidJavaObject>("currentActivity");
+        }
+        return _jo;
     }
 
     public void SendUUID()

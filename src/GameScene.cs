@@ -240,7 +240,7 @@ public class GameScene : MonoBehaviour
                     if (tmpObject.GetComponent<ItemObject>() != null)
                     {
                         ItemObject itemObject = tmpObject.GetComponent<ItemObject>();
-                        if (tmpObject.GetComponent<ItemObject>().type == ItemObject.ItemType.IT_COIN)
+                        if (tmpObject.GetComponent<ItemObject>().type == ItemObject.ItemType.coin)
                         {
                             // Coin indices follow their order in the map file, counted only in
                             // this loop. Reordering coins in the file changes which saved coin

@@ -74,9 +74,7 @@ public class MainView : ViewBase {
 		_btnVideoReward.onClick.AddListener(() => { OnClickVideoReward(_btnVideoReward.gameObject); });
 		
 		_btnGold.onClick.RemoveAllListeners();
-		// The gold button is given an empty listener, so OnClickGold is never reached from it; the
-		// shop opens through the shop button instead.
-		_btnGold.onClick.AddListener(() => { });
+		_btnGold.onClick.AddListener(() => { OnClickGold(_btnGold.gameObject); });
 		_btnGameCenter_l.onClick.RemoveAllListeners();
 		_btnGameCenter_l.onClick.AddListener(() => { OnClickGameCenterl(_btnGameCenter_l.gameObject); });
 		
