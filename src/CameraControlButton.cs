@@ -23,10 +23,6 @@ public class CameraControlButton : MonoBehaviour, IPointerDownHandler, IPointerU
     {
         _camera = GameObject.Find("MainCameraTarget").GetComponent<Camera>();
         _cameraTraking = _camera.GetComponent<CameraTraking>();
-        if (_cameraTraking == null)
-        {
-            _cameraTraking = _camera.gameObject.AddComponent<CameraTraking>();
-        }
         _car = GameObject.Find("Player").transform.GetChild(0);
         _cameraTraking.SetTarget(_car);
         SetCameraTransform();

@@ -19,6 +19,9 @@ public static class Scenes
             case "Scene/Game":
                 BuildGame();
                 return true;
+            case "Scene/LevelTest":
+                BuildLevelTest();
+                return true;
             case "GameScene/AgreeScene/AgreeScene":
                 BuildAgree();
                 return true;
@@ -38,6 +41,37 @@ public static class Scenes
         scene.MissionObject = Child(root, "MissionObject");
         scene.Player = Child(root, "Player");
         Cameras();
+    }
+
+    /// <summary>
+    /// A laid-out level as the editor holds it. GameController rebuilds the placed objects and makes UICamera and
+    /// MainCamera; the view's camera control finds MainCameraTarget, which it does not make.
+    /// </summary>
+    static void BuildLevelTest()
+    {
+        GameObject root = new GameObject("GameRoot");
+        root.AddComponent<GameController>().gameMode = GameMode.GM_STAGE;
+        GameObject Place(string group, string prefab, Vector3 position, Vector3 rotation, Vector3 scale)
+        {
+            Transform parent = root.transform.Find(group) ?? Child(root, group).transform;
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + group + "/" + prefab), parent);
+            go.name = prefab;
+            go.transform.localPosition = position;
+            go.transform.localEulerAngles = rotation;
+            go.transform.localScale = scale;
+            return go;
+        }
+        Place("Plane", "Ground", Vector3.zero, Vector3.zero, new Vector3(5f, 1f, 5f));
+        CartObject cart = Place("Object", "Cart", new Vector3(6.5f, 0f, -2.5f), new Vector3(0f, 90f, 0f), Vector3.one).GetComponent<CartObject>();
+        cart._moveVelo = 2.5f;
+        cart._waitTime = 1.5f;
+        cart._distance = 6f;
+        Place("Player", "PlayerCar", new Vector3(0f, 0f, -9f), Vector3.zero, Vector3.one);
+        Place("MissionObject", "Spot", new Vector3(0f, 0f, 9f), Vector3.zero, Vector3.one);
+        GameObject mainCamera = new GameObject("MainCameraTarget");
+        mainCamera.AddComponent<Camera>();
+        mainCamera.AddComponent<CameraTraking>();
+        UIRoot();
     }
 
     /// <summary>The UI camera and the main camera that follows the car.</summary>
