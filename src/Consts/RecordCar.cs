@@ -18,14 +18,11 @@ namespace Consts
         public List<Vector3> listEulerAngles = new List<Vector3>();
 
         /// <summary>
-        /// Starts the record over with the start pose as frame 0.
+        /// Sets the start pose as frame 0; the rest of a recorded run stays.
         /// </summary>
         public void SetData(Vector3 position, Vector3 euler)
         {
-            listPosition.Clear();
-            listEulerAngles.Clear();
-            listPosition.Add(position);
-            listEulerAngles.Add(euler);
+            SetData(new List<Vector3>() { position }, new List<Vector3>() { euler }, 0);
         }
 
         /// <summary>
