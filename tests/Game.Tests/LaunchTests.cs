@@ -70,4 +70,16 @@ public class LaunchTests : PlayerFixture
         Run("wait 4", "tap UIRoot/MainView/imgBg/btnExit");
         Assert.True(Engine.QuitRequested);
     }
+
+    [Fact]
+    public void TextsFollowTheLanguageThePlatformReportsAndOthersReadTheEnglish()
+    {
+        Launch();
+        Run("wait 4", "tap UIRoot/GdprScene/btnAgree", "key Escape");
+        Assert.Contains("lblText \"게임을 종료하시겠습니까?\"", Player.Screen());
+        Run("msg AdaptManager AdaptReceiveInt 2|1");
+        Assert.Equal("Do you want to quit the game?", TextManager.Instance.GetText(TextList.APP_EXIT));
+        Run("msg AdaptManager AdaptReceiveInt 2|" + (int)Consts.LANGUAGE.DE);
+        Assert.Equal("Do you want to quit the game?", TextManager.Instance.GetText(TextList.APP_EXIT));
+    }
 }
