@@ -7,33 +7,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public bool useGravity = true;
-        public bool isKinematic;
         public float mass = 1f;
-        public float drag;
 
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Engine.FrameTime; break;
-                case ForceMode.Acceleration: velocity += force * Engine.FrameTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
-
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion q) => transform.rotation = q;
+        /// <summary>A continuous force over one frame.</summary>
+        public void AddForce(Vector3 force) => velocity += force / mass * Engine.FrameTime;
     }
 
     public class Collider : Behaviour
@@ -80,13 +61,8 @@ namespace UnityEngine
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
 
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public int contactCount => contacts.Length;
-        public ContactPoint GetContact(int index) => contacts[index];
     }
 
     public static class Physics
@@ -102,8 +78,7 @@ namespace UnityEngine
             List<GameObject> live = Engine.AllLiveObjects().ToList();
             foreach (Rigidbody rb in live.SelectMany(g => g.GetComponents<Rigidbody>()))
             {
-                if (rb.isKinematic) continue;
-                if (rb.useGravity) rb.velocity += gravity * dt;
+                    if (rb.useGravity) rb.velocity += gravity * dt;
                 rb.transform.position += rb.velocity * dt;
             }
 
@@ -147,12 +122,9 @@ namespace UnityEngine
             Vector3 min = Vector3.Max(sb.min, ob.min), max = Vector3.Min(sb.max, ob.max);
             Vector3 overlap = max - min, d = sb.center - ob.center;
             Vector3 normal = overlap.x <= overlap.z ? new Vector3(Mathf.Sign(d.x), 0, 0) : new Vector3(0, 0, Mathf.Sign(d.z));
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector3 rel = (ro == null ? Vector3.zero : ro.velocity) - (rs == null ? Vector3.zero : rs.velocity);
             return new Collision
             {
                 collider = other,
-                relativeVelocity = rel,
                 contacts = new[] { new ContactPoint { point = (min + max) / 2, normal = normal, thisCollider = self, otherCollider = other } }
             };
         }
@@ -177,13 +149,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
         Matrix4x4? _projection;
-
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 
         public float aspect => (float)Screen.width / Screen.height;
 
@@ -200,16 +166,8 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             float nx = p.x / Screen.width * 2 - 1, ny = p.y / Screen.height * 2 - 1;
-            float hh = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float hh = p.z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
             return transform.position + transform.rotation * new Vector3(nx * hh * aspect, ny * hh, p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 v = Quaternion.Inverse(transform.rotation) * (w - transform.position);
-            float hh = orthographic ? orthographicSize : v.z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
-            if (hh == 0) return new Vector3(Screen.width / 2f, Screen.height / 2f, v.z);
-            return new Vector3((v.x / (hh * aspect) + 1) / 2 * Screen.width, (v.y / hh + 1) / 2 * Screen.height, v.z);
         }
     }
 
@@ -221,41 +179,26 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         public Material material;
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.one);
     }
 
     public sealed class MeshRenderer : Renderer { }
 
-    public struct AnimatorStateInfo
-    {
-        internal string _name;
-        public float normalizedTime;
-        public bool IsName(string name) => _name == name;
-    }
+    public struct AnimatorStateInfo { }
 
     /// <summary>Keeps its parameters and state; no animation clips are played.</summary>
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
-        string _state = string.Empty;
 
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && (bool)v;
-        public void SetFloat(string name, float value) => _parameters[name] = value;
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) ? (float)v : 0f;
-        public void SetInteger(string name, int value) => _parameters[name] = value;
-        public int GetInteger(string name) => _parameters.TryGetValue(name, out object v) ? (int)v : 0;
-        public void SetTrigger(string name) => _parameters[name] = true;
-        public void Play(string stateName) => _state = stateName;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { _name = _state };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
     }
 
     public sealed class Animation : Behaviour
     {
         public bool isPlaying { get; private set; }
         public bool Play() { isPlaying = true; return true; }
-        public void Stop() => isPlaying = false;
     }
 
     public sealed class AudioSource : Behaviour
@@ -264,8 +207,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
         bool _playing;
         int _startFrame;
         float _startTime;
@@ -281,14 +222,12 @@ namespace UnityEngine
         }
 
         public void Stop() => _playing = false;
-        public void PlayOneShot(AudioClip c) => Play();
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

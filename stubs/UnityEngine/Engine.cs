@@ -66,7 +66,6 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject go) { if (!_roots.Contains(go)) _roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => _roots.Remove(go);
-        internal static int RootIndex(GameObject go) => _roots.IndexOf(go);
         public static IEnumerable<GameObject> Roots() => _roots.Where(r => !r._destroyed).ToList();
 
         internal static void MarkAsset(GameObject go, bool asset)
@@ -176,8 +175,6 @@ namespace UnityEngine
         internal static void ScheduleDestroy(Object obj, float t) => _destroyQueue.Add((obj, Time.time + t));
 
         internal static void ScheduleInvoke(MonoBehaviour mb, string method, float t) => _invokes.Add((mb, method, Time.time + t));
-
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => _invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
 
         // ---- messages ----
 
@@ -338,9 +335,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime => Engine.FrameTime;
-        public static float fixedDeltaTime = 0.02f;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
 
         internal static void Advance()
@@ -364,9 +358,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Print(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Engine.Print("Warning: " + message);
         public static void LogError(object message) => Engine.Print("Error: " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
         public static void LogException(Exception e)
         {
@@ -380,9 +372,8 @@ namespace UnityEngine
         public static int width => 1280;
         public static int height => 720;
         public static Rect safeArea => new Rect(0, 0, width, height);
-        public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static void SetResolution(int w, int h, bool fullscreen) { fullScreen = fullscreen; }
+        public static void SetResolution(int w, int h, bool fullscreen) { }
     }
 
     public static class SleepTimeout
@@ -394,9 +385,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static string version => "1.0.0";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
 
         /// <summary>The save folder: the UNITY_PERSISTENT_DATA_PATH environment variable, else a folder in the user's home.</summary>
         public static string persistentDataPath
@@ -418,8 +406,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, WindowsEditor = 7 }
-
     public enum KeyCode
     {
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
@@ -439,8 +425,6 @@ namespace UnityEngine
             "Player", "HitObject", "HitEndObject", "Ghost", "MissionObject", "Object", "Shield" };
 
         public static int NameToLayer(string name) => Array.IndexOf(_names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < _names.Length ? _names[layer] : string.Empty;
-        public static int GetMask(params string[] names) => names.Sum(n => 1 << NameToLayer(n));
     }
 }
 
@@ -450,7 +434,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public string path;
-        public bool IsValid() => true;
     }
 
     public enum LoadSceneMode { Single, Additive }
@@ -461,9 +444,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Takes effect at the end of the frame: the old scene's objects go, the player builds the new one.</summary>
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-        public static void LoadScene(int index) => Engine.LoadScene(index.ToString());
-
-        public static Scene GetActiveScene() => new Scene { name = Path.GetFileName(Engine.ActiveScene), path = Engine.ActiveScene };
 
         internal static void ClearHandlers() => sceneLoaded = null;
 

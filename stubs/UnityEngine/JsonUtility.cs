@@ -18,7 +18,7 @@ namespace UnityEngine
                 List<MemberInfo> members = new List<MemberInfo>();
                 for (Type t = objectType; t != null && t != typeof(object); t = t.BaseType)
                     members.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)));
+                        .Where(f => !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)));
                 return members;
             }
 
@@ -47,7 +47,5 @@ namespace UnityEngine
         }
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, _settings);
-
-        public static void FromJsonOverwrite(string json, object target) => JsonConvert.PopulateObject(json, target, _settings);
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool _destroyed;
         internal readonly int _id = ++_lastId;
 
-        public int GetInstanceID() => _id;
-
         public virtual string name { get => _name; set => _name = value; }
 
         public static bool operator ==(Object a, Object b)
@@ -33,10 +31,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Prefabs.Instantiate(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Prefabs.Instantiate(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Prefabs.Instantiate(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Prefabs.Instantiate(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Prefabs.Instantiate(original, parent, false, (position, rotation));
-        public static Object Instantiate(Object original) => Prefabs.Instantiate(original, null, false, null);
 
         /// <summary>Destroys at the end of the frame, or after t seconds of game time.</summary>
         public static void Destroy(Object obj, float t = 0f)
@@ -92,15 +87,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> _components = new List<Component>();
@@ -130,15 +116,12 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !_isAsset && !_destroyed && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
             if (_activeSelf == value) return;
             Engine.ChangeActivation(this, () => _activeSelf = value);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -162,11 +145,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string typeName) => _components.FirstOrDefault(c => c.GetType().Name == typeName && !c._destroyed);
-
         public T[] GetComponents<T>() => _components.Where(c => c is T && !c._destroyed).Cast<T>().ToArray();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -213,8 +192,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => Engine.AllLiveObjects().FirstOrDefault(g => g.tag == tag);
-
         public void SendMessage(string methodName, object value = null)
         {
             foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
@@ -232,10 +209,8 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
@@ -265,8 +240,6 @@ namespace UnityEngine
         internal bool _started;
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             Coroutine co = new Coroutine(this, routine, null);
@@ -290,13 +263,6 @@ namespace UnityEngine
             foreach (Coroutine co in _coroutines.Where(c => c.methodName == methodName).ToList()) co.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in _coroutines.Where(c => c.routine == routine).ToList()) co.Stop();
-        }
-
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in _coroutines.ToList()) co.Stop();
@@ -304,11 +270,6 @@ namespace UnityEngine
 
         /// <summary>Calls the named method after time seconds of game time.</summary>
         public void Invoke(string methodName, float time) => Engine.ScheduleInvoke(this, methodName, time);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -373,7 +334,6 @@ namespace UnityEngine
                 }
                 waitFor = current;
                 if (current is WaitForSeconds w) resumeTime = Time.time + w.seconds;
-                if (current is WaitForSecondsRealtime r) resumeTime = Time.unscaledTime + r.seconds;
                 return;
             }
         }
@@ -386,9 +346,7 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return endOfFrame;
                 case WaitForSeconds _: return !endOfFrame && Time.time >= resumeTime - 1e-5f;
-                case WaitForSecondsRealtime _: return !endOfFrame && Time.unscaledTime >= resumeTime - 1e-5f;
                 case Coroutine other: return !endOfFrame && other.done;
-                case CustomYieldInstruction custom: return !endOfFrame && !custom.keepWaiting;
                 default: return !endOfFrame;
             }
         }
@@ -401,16 +359,4 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-        public override bool keepWaiting => false;
-    }
-
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
 }

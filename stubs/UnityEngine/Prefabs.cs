@@ -269,7 +269,7 @@ namespace UnityEngine
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
                     if (t == typeof(Transform) && (f.Name.Contains("_parent") || f.Name.Contains("_children"))) continue;
                     if (t == typeof(MonoBehaviour) || t == typeof(Behaviour) && f.Name != "_enabled") continue;
                     if (!engine && !engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;

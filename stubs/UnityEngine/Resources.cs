@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources folder and its assets: prefabs and text assets are files under Resources beside the
-// build; art (Sprite, Material, AudioClip, Texture) has no files, so loading one gives a blank placeholder named after its path.
+// build; art (Sprite, Material, AudioClip) has no files, so loading one gives a blank placeholder named after its path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,13 +13,7 @@ namespace UnityEngine
         public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
-
-    public sealed class Sprite : Object
-    {
-        public Texture2D texture { get; } = new Texture2D();
-    }
+    public sealed class Sprite : Object { }
 
     public sealed class Material : Object
     {
@@ -73,7 +67,6 @@ namespace UnityEngine
             else if (type == typeof(Sprite)) asset = new Sprite { name = path };
             else if (type == typeof(Material)) asset = new Material { name = path };
             else if (type == typeof(AudioClip)) asset = new AudioClip { name = path };
-            else if (type == typeof(Texture) || type == typeof(Texture2D)) asset = new Texture2D { name = path };
             if (asset != null) _cache[cacheKey] = asset;
             return asset;
         }

@@ -46,8 +46,6 @@ namespace UnityEngine.Events
             _persistent.Add(new PersistentCall { target = target, method = method, argument = argument, hasArgument = hasArgument });
         }
 
-        public int GetPersistentEventCount() => _persistent.Count;
-
         /// <summary>A copy for an instantiated object: the persistent calls, pointed into the copy; no runtime listeners.</summary>
         internal UnityEventBase CloneWith(Func<object, object> map)
         {
@@ -62,7 +60,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
         public void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke()
@@ -81,7 +78,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
         public void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke(T0 arg)
@@ -103,13 +99,8 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class EventSystem : MonoBehaviour { }
 
     public class BaseEventData
     {
@@ -119,9 +110,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 pressPosition;
-        public Vector2 delta;
-        public int pointerId;
         public GameObject pointerPress;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
@@ -136,7 +124,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform => transform as RectTransform;
     }
@@ -145,41 +132,24 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite;
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public float fillAmount = 1f;
-        public Type type;
-        public bool preserveAspect;
 
         public void SetNativeSize() { }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-    }
+    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
-        public TextAnchor alignment;
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
 
-        public Image image
-        {
-            get => (targetGraphic ?? GetComponent<Graphic>()) as Image;
-            set => targetGraphic = value;
-        }
-
-        public bool IsInteractable() => interactable;
+        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -205,12 +175,10 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => _isOn;
-            set => Set(value, true);
+            set => Set(value);
         }
 
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-
-        void Set(bool value, bool notify)
+        void Set(bool value)
         {
             if (_isOn == value) return;
             _isOn = value;
@@ -219,10 +187,10 @@ namespace UnityEngine.UI
                 if (_isOn || (!group.AnyTogglesOn() && !group.allowSwitchOff))
                 {
                     _isOn = true;
-                    group.NotifyToggleOn(this, notify);
+                    group.NotifyToggleOn(this);
                 }
             }
-            if (notify) onValueChanged.Invoke(_isOn);
+            onValueChanged.Invoke(_isOn);
         }
 
         public void OnPointerClick(PointerEventData eventData)
@@ -238,26 +206,11 @@ namespace UnityEngine.UI
         IEnumerable<Toggle> Toggles() => Object.FindObjectsOfType<Toggle>().Where(t => t.group == this);
 
         public bool AnyTogglesOn() => Toggles().Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => Toggles().Where(t => t.isOn);
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
             foreach (Toggle t in Toggles())
-                if (t != toggle && t.isOn)
-                {
-                    if (sendCallback) t.isOn = false;
-                    else t.SetIsOnWithoutNotify(false);
-                }
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool keep = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in Toggles())
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            allowSwitchOff = keep;
+                if (t != toggle && t.isOn) t.isOn = false;
         }
     }
 
@@ -282,6 +235,5 @@ namespace UnityEngine.UI
 
         public Corner startCorner;
         public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
     }
 }
