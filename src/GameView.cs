@@ -1032,7 +1032,7 @@ public class GameView : ViewBase
                                 }));
                                 dic.Add("next", (Consts.LambdaFunc)(() =>
                                 {
-                                    RunGameAction(GameAction.GA_NEXT);
+                                    RunGameAction(_stageNumber < MonoSingleton<MainManager>.Instance.GetStageCount() ? GameAction.GA_NEXT : GameAction.GA_EXIT);
                                 }));
                                 dic.Add("exit", (Consts.LambdaFunc)(() =>
                                 {

@@ -23,16 +23,28 @@ public class ChallengeTests : PlayerFixture
 
     static int Timer() => int.Parse(Regex.Match(Player.Screen(), "lblTimer \"(\\d+)\"").Groups[1].Value);
 
-    /// <summary>Drives straight down the lane, brakes beside the nearest free bay and shifts to P.</summary>
-    Transform ParkAtNearestFreeBay()
+    /// <summary>
+    /// Drives down the lane, stops a turning circle short of the nearest free bay, turns into it at full lock, brakes
+    /// and shifts to P, and turns the wheel back. Returns where the bay is.
+    /// </summary>
+    Vector3 ParkInNearestFreeBay()
     {
-        Transform spot = Root("MissionObject").Cast<Transform>().OrderBy(s => s.position.z).First();
-        // 6 u/s² up to 8 u/s (5.33 u in 4/3 s), then 8 u/s; braking at 20 u/s² from 8 takes 1.6 u.
-        float accel = 4f / 3 + (spot.position.z - Car.position.z - 5.33f - 1.6f) / 8;
+        Vector3 bay = Root("MissionObject").Cast<Transform>().OrderBy(s => s.position.z).First().position;
+        // 6 u/s² up to 8 u/s (3.9 t² u with braking at 20 u/s² before then), then 8 u/s; full lock turns 12° a unit,
+        // a quarter turn on a circle of 4.77 u.
+        float d = bay.z - 4.77f - Car.position.z;
+        float accel = d < 6.93f ? (float)System.Math.Sqrt(d / 3.9f) : 4f / 3 + (d - 6.93f) / 8;
         Run("down " + View + "btnBreakAccel/imgAccel", "wait " + accel.ToString("0.00", CultureInfo.InvariantCulture),
-            "up " + View + "btnBreakAccel/imgAccel", "down " + View + "btnBreakAccel/imgBreak", "wait 0.6",
-            "down " + View + "btnGear 0 96", "up " + View + "btnGear 0 96", "wait 0.1");
-        return spot;
+            "up " + View + "btnBreakAccel/imgAccel", "down " + View + "btnBreakAccel/imgBreak", "wait 0.6", "up " + View + "btnBreakAccel/imgBreak");
+        int side = bay.x < Start.x ? 100 : -100;
+        string[] lockPoints = { "0 " + side, "-100 0", "0 " + -side, "100 0", "0 " + side, "-100 0" };
+        Run("down " + View + "btnHand 100 0");
+        foreach (string point in lockPoints) Run("drag " + View + "btnHand " + point);
+        Run("down " + View + "btnBreakAccel/imgAccel", "wait 1.39", "up " + View + "btnBreakAccel/imgAccel",
+            "down " + View + "btnBreakAccel/imgBreak", "wait 0.6", "down " + View + "btnGear 0 96", "up " + View + "btnGear 0 96", "wait 0.1");
+        foreach (string point in lockPoints.Reverse().Skip(1).Append("100 0")) Run("drag " + View + "btnHand " + point);
+        Run("up " + View + "btnHand");
+        return bay;
     }
 
     void BackToDrive() => Run("up " + View + "btnBreakAccel/imgBreak", "down " + View + "btnGear 0 -96", "up " + View + "btnGear 0 -96");
@@ -70,22 +82,21 @@ public class ChallengeTests : PlayerFixture
     public void ParkingInAFreeBayLeavesTheCarThereSendsThePlayerBackAndCountsOne()
     {
         Run("wait 2.5");
-        Transform spot = ParkAtNearestFreeBay();
-        Assert.True(spot == null);
+        Vector3 bay = ParkInNearestFreeBay();
         Assert.Equal(2, Root("MissionObject").childCount);
         Assert.Contains("lblMission \"1\"", Player.Screen());
         Assert.Equal(Start, Car.position);
         Transform copy = Root("Object").Cast<Transform>().Single(o => o.name.StartsWith("Car_01"));
-        Assert.Equal(Start.x, copy.position.x);
+        Assert.InRange((bay - copy.position).magnitude, 0f, 2f);
     }
 
     [Fact]
     public void WhenTimeRunsOutTheResultPaysTheCountSavesTheScoreAndRetryOrExitFollow()
     {
         Run("wait 2.5");
-        ParkAtNearestFreeBay();
+        ParkInNearestFreeBay();
         BackToDrive();
-        ParkAtNearestFreeBay();
+        ParkInNearestFreeBay();
         Assert.Contains("lblMission \"2\"", Player.Screen());
 
         string log = Run("wait 30");

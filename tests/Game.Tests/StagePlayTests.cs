@@ -66,7 +66,14 @@ public class StagePlayTests : PlayerFixture
     public void TheResultLeadsOnAndTheReviewQuestionComesAtItsStage()
     {
         Play(1);
-        Drive(2.6f);
+        // Only the car's nose is in the bay: braking in P there does not park.
+        Drive(2.1f);
+        Park();
+        Assert.False(Shown(Result));
+        Assert.Contains("lblMission \"0 / 1\"", Player.Screen());
+        Run("up " + View + "btnBreakAccel/imgBreak");
+        Gear(-96);
+        Drive(1.2f);
         Park();
         Run("tap " + Result + "pnlBtns/btnRetry", "wait 2", "tap UIRoot/TutorialPopup/btnBg");
         Assert.False(Shown(Result));
@@ -77,7 +84,7 @@ public class StagePlayTests : PlayerFixture
         Run("tap " + Result + "pnlBtns/btnNext", "wait 2");
         Assert.True(Shown("GameRoot/level2(Clone)"));
         Gear(32);
-        Drive(3.6f);
+        Drive(4.6f);
         Park();
         Run("tap " + Result + "pnlBtns/btnExit");
         Assert.Contains("lblText \"" + TextManager.Instance.GetText(TextList.REVIEW) + "\"", Player.Screen());
@@ -90,6 +97,20 @@ public class StagePlayTests : PlayerFixture
         log = Run("tap " + View + "pnlBtns/btnPause", "tap UIRoot/GamePausePopup/imgPopup/btnExit", "tap UIRoot/MessagePopup/imgPopup/btnYes", "wait 0.5");
         Assert.Contains("platform: AdaptSend(FULLAD", log);
         Assert.True(Shown("UIRoot/MainView"));
+    }
+
+    [Fact]
+    public void NextOnTheLastStageLeadsBackToTheStageList()
+    {
+        Play(5);
+        Drive(2.5f);
+        Park();
+        Run("up " + View + "btnBreakAccel/imgBreak");
+        Gear(-96);
+        Drive(1.6f);
+        Park();
+        Run("wait 3", "tap " + Result + "pnlBtns/btnNext", "wait 1", "tap UIRoot/MessagePopup/imgPopup/btnNo", "wait 1");
+        Assert.Contains("ScrollList/StageItem5 [button]", Player.Screen());
     }
 
     [Fact]
@@ -180,7 +201,11 @@ public class StagePlayTests : PlayerFixture
         Assert.Equal(585f, GameObject.Find(View + "pnlBtns").transform.localPosition.x);
 
         Run("key Escape");
-        Assert.True(Shown("UIRoot/GamePausePopup"));
+        Assert.Contains("TogglePanel/Toggle1 [toggle off]", Player.Screen());
+        Assert.Contains("TogglePanel/Toggle2 [toggle on]", Player.Screen());
+        Assert.Contains("\"controlType\":1", File.ReadAllText(Path.Combine(DataPath, "HardWareInfo.json")));
+        Run("tap UIRoot/GamePausePopup/imgPopup/TogglePanel/Toggle1");
+        Assert.Contains("\"controlType\":0", File.ReadAllText(Path.Combine(DataPath, "HardWareInfo.json")));
         Run("key Escape");
         Assert.False(Shown("UIRoot/GamePausePopup"));
     }
