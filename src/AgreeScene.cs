@@ -64,6 +64,7 @@ public class AgreeScene : MonoBehaviour
                         SceneLoader.Instance.SceneLoad("GameScene/MoreManager/MoreScene", 0, GameMode.GM_STAGE, false, null);
                     }
                 }
+                yield break;
             }
         }
     }

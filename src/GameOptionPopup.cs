@@ -117,9 +117,8 @@ public class GameOptionPopup : ViewBase
 			_imgPopup.transform.DOLocalMoveX(0 - _imgPopup.transform.localPosition.x, _aniTime).SetRelative().OnComplete(() => {
 				lockButton = false;
 			});
-			// Color takes components from 0 to 1, so 255 clamps to full white and opaque; the fade
-			// then runs from there down to alpha 240/256, about 0.94.
-			_btnBg.GetComponent<Image>().color = new Color(255, 255, 255, 255);
+			// The backdrop starts white and clear, then fades in to alpha 240/256, about 0.94.
+			_btnBg.GetComponent<Image>().color = new Color(1, 1, 1, 0);
 			_btnBg.GetComponent<Image>().DOFade(240f / 256f, _aniTime);
 		}
 

@@ -277,21 +277,22 @@ public class GameResultPopup : ViewBase
                         // Stars animate one after another. Index i waits i * 0.2 + 0.1 s, so the
                         // third star waits 0.5 s. sequence_star ends up holding only the last new
                         // star's sequence.
-                        sequence_star.Append(_imgStar[iLoop1].transform.DOScale(Vector3.one * 3f, 0f))
-                            .Append(_imgStar[iLoop1].DOFade(-1f, 0f))
+                        sequence_star.Append(_imgStar[iLoop1].transform.DOScale(Vector3.one * 4f, 0f))
+                            .Append(_imgStar[iLoop1].DOFade(0f, 0f))
                             .AppendInterval(iLoop1 * 0.2f + 0.1f)
                             .Append(_imgStar[iLoop1].DOFade(1f, 0.5f))
-                            .Join(_imgStar[iLoop1].transform.DOScale(-Vector3.one * 3f, 0.25f).SetEase(Ease.Linear).OnComplete(() => {
+                            .Join(_imgStar[iLoop1].transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.Linear).OnComplete(() => {
                                 MonoSingleton<AudioManager>.Instance.PlaySFX("Sounds/SFX/Sn14");
 
                                 // The reward buttons stay hidden while any star or road tween
-                                // plays. Each finishing animation re-checks them.
+                                // plays. Each finishing animation re-checks them, the star
+                                // sequence too, as its fade outlasts this scale.
                                 Refresh_RewardBtns();
                             }));
-                        // SetRelative makes every step an offset. Scale goes +3 and then -3 back
-                        // to its original size, and fade goes -1 then +1. The update is unscaled,
-                        // so the tweens run even when timeScale is 0.
-                        sequence_star.SetRelative(true).SetUpdate(true);
+                        // Scale jumps to 4 and shrinks back to its original 1, and alpha jumps to
+                        // 0 and fades back to 1. The update is unscaled, so the tweens run even
+                        // when timeScale is 0.
+                        sequence_star.SetUpdate(true).OnComplete(() => { Refresh_RewardBtns(); });
                     }
                     catch (Exception ex) { }
                 }
@@ -574,8 +575,8 @@ public class GameResultPopup : ViewBase
 
         // Tires turn 3 degrees per unit travelled, in step with the road. For example, 40 units
         // gives -120 degrees over the same duration.
-        _imgTire1.transform.DORotate(new Vector3(0f, 0f, -distance * 3), distance / velocity_p).SetEase(Ease.Linear).SetUpdate(true);
-        _imgTire2.transform.DORotate(new Vector3(0f, 0f, -distance * 3), distance / velocity_p).SetEase(Ease.Linear).SetUpdate(true);
+        _imgTire1.transform.DORotate(new Vector3(0f, 0f, -distance * 3), distance / velocity_p, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetUpdate(true);
+        _imgTire2.transform.DORotate(new Vector3(0f, 0f, -distance * 3), distance / velocity_p, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetUpdate(true);
 
         tweener_road2 = DOTween.To(() => roadDistance, (x) => roadDistance = x, -distance + setPoint, distance / velocity_p)
            .SetEase(Ease.Linear).SetUpdate(true)
@@ -674,7 +675,7 @@ public class GameResultPopup : ViewBase
     {
         if (!MonoSingleton<UIManager>.Instance.IsTopView(GetViewName()) || lockButton) return;
 
-        ParkUtils.PlayClickAction(_btnRetry.transform);
+        ParkUtils.PlayClickAction(go.transform);
         ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
      
         MonoSingleton<AdaptManager>.Instance.SendShare();

@@ -106,7 +106,8 @@ public class GameScene : MonoBehaviour
             {
                 // A missing sub root is created here, so every later Find on these names returns a
                 // parent.
-                GameObject go = Instantiate(new GameObject(), root.transform);
+                GameObject go = new GameObject();
+                go.transform.SetParent(root.transform, false);
                 go.name = subRootNames[i];
             }
         }
@@ -173,7 +174,7 @@ public class GameScene : MonoBehaviour
                     if (prefabLoadCount++ > prefabLoadCountMax)
                     {
                         prefabLoadCount = 0;
-                        if (Time.deltaTime > 1.0f / 60.0f)
+                        if (Time.unscaledDeltaTime > 1.0f / 60.0f)
                         {
                             prefabLoadCountMax = Mathf.Max(1, --prefabLoadCountMax);
                         }
@@ -212,7 +213,7 @@ public class GameScene : MonoBehaviour
                     if (prefabLoadCount++ > prefabLoadCountMax)
                     {
                         prefabLoadCount = 0;
-                        if (Time.deltaTime > 1.0f / 60.0f)
+                        if (Time.unscaledDeltaTime > 1.0f / 60.0f)
                         {
                             prefabLoadCountMax = Mathf.Max(1, --prefabLoadCountMax);
                         }
@@ -266,7 +267,7 @@ public class GameScene : MonoBehaviour
                     if (prefabLoadCount++ > prefabLoadCountMax)
                     {
                         prefabLoadCount = 0;
-                        if (Time.deltaTime > 1.0f / 60.0f)
+                        if (Time.unscaledDeltaTime > 1.0f / 60.0f)
                         {
                             prefabLoadCountMax = Mathf.Max(1, --prefabLoadCountMax);
                         }
@@ -305,7 +306,7 @@ public class GameScene : MonoBehaviour
                     if (prefabLoadCount++ > prefabLoadCountMax)
                     {
                         prefabLoadCount = 0;
-                        if (Time.deltaTime > 1.0f / 60.0f)
+                        if (Time.unscaledDeltaTime > 1.0f / 60.0f)
                         {
                             prefabLoadCountMax = Mathf.Max(1, --prefabLoadCountMax);
                         }

@@ -172,7 +172,6 @@ public class GaragePopup : ViewBase
     /// </summary>
     protected void Refresh()
     {
-        VideoReward.Instance.SetInfo(togglesIndex, MainManager.Instance.Times[togglesIndex]);
         for (int i = 0; i < _toggles.Count; i++)
         {
             // The selected car is whichever toggle the group has on.
@@ -203,6 +202,7 @@ public class GaragePopup : ViewBase
                 _toggles[i].transform.GetChild(2).GetComponent<Image>().material = null;
             }
         }
+        VideoReward.Instance.SetInfo(_toggleIndex, MainManager.Instance.Times[_toggleIndex]);
 
         GameObject go = null;
         string type = "Object";
@@ -369,8 +369,8 @@ public class GaragePopup : ViewBase
 
     public void OnClickLeft()
     {
-        index--;
-        // Wraps left from the first car to the last, index 7.
+        index = _toggleIndex - 1;
+        // Steps left from the shown car and wraps from the first car to the last, index 7.
         if (index < 0)
             index = 7;
 
@@ -382,8 +382,9 @@ public class GaragePopup : ViewBase
 
     public void OnClickRight()
     {
-        // index only grows, and % 8 maps it back to 0–7. For example, index 9 selects toggle 1.
-        togglesIndex = ++index % 8;
+        // Steps right from the shown car, and % 8 wraps the last car back to toggle 0.
+        index = _toggleIndex + 1;
+        togglesIndex = index % 8;
         _toggles[togglesIndex].isOn = true;
         OnClickToggle(_toggles[togglesIndex].gameObject);
         transform.Find("imgPopup/point").GetComponent<TransPointTest>().SetPoint(togglesIndex);

@@ -64,19 +64,19 @@ public class GhostObject : MonoBehaviour
     public int SetAnimation(int frame, float animationTime)
     {
         int res = 0;
-        // A tween still running from the previous frame has its kill callback invoked before new
+        // A tween still running from the previous frame is completed and killed before new
         // tweens are added.
         if (_seqPos.IsPlaying())
         {
-            _seqPos.onKill();
+            _seqPos.Kill(true);
         }
         if(_seqRot.IsPlaying())
         {
-            _seqRot.onKill();
+            _seqRot.Kill(true);
         }
         if(_seqTire.IsPlaying())
         {
-            _seqTire.onKill();
+            _seqTire.Kill(true);
         }
         if(_recordCar.gameClearFrame != -1 && _recordCar.gameClearFrame <= frame)
         {
@@ -102,6 +102,10 @@ public class GhostObject : MonoBehaviour
         // smaller.
         _moveDistance += Vector3.Dot(_recordCar.listPosition[curFrame] - this.transform.position, this.transform.forward);
 
+        // A started sequence takes no more tweens, so each frame gets new ones.
+        _seqPos = DOTween.Sequence();
+        _seqRot = DOTween.Sequence();
+        _seqTire = DOTween.Sequence();
         _seqPos.Append(
             transform.DOMove(_recordCar.listPosition[curFrame], animationTime).SetEase(Ease.Linear)
         );

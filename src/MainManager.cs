@@ -373,15 +373,16 @@ public class MainManager : MonoSingleton<MainManager>
     }
 
     /// <summary>
-    /// Grants stageCoin gold on each call. Nothing here sets the stage's bit, so
-    /// GetStageCoinIsRemain does not change because of this call.
+    /// Grants stageCoin gold and sets the coin's bit for the stage, so GetStageCoinIsRemain
+    /// reports it taken from then on.
     /// </summary>
     public void GetStageCoinItem(int stageNum, int itemIndex)
     {
         AddGold(Consts.MetaInfo.stageCoin);
 
-        while (_userInfo.stageGoldList.Count <= itemIndex)
+        while (_userInfo.stageGoldList.Count < stageNum)
             _userInfo.stageGoldList.Add(0);
+        _userInfo.stageGoldList[stageNum - 1] |= (int)(Mathf.Pow(2, itemIndex));
 
         WriteUserInfo();
     }

@@ -14,8 +14,8 @@ public class MirrorFlipCamera : MonoBehaviour {
         // between mirrored and normal.
         camera.ResetWorldToCameraMatrix();
         camera.ResetProjectionMatrix();
-        // X is -1 only when flipping; Y is scaled by 2, which stretches the projection vertically.
-        Vector3 scale = new Vector3(flipHorizontal ? -1 : 1, 2, 1);
+        // X is -1 only when flipping; Y and Z keep their scale.
+        Vector3 scale = new Vector3(flipHorizontal ? -1 : 1, 1, 1);
         camera.projectionMatrix = camera.projectionMatrix * Matrix4x4.Scale(scale);
 
         Vector3 pos = camera.transform.localPosition;

@@ -22,20 +22,17 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            Reopen();
             _lastStart = _duration;
             return Add(t, _duration);
         }
 
         public Sequence Join(Tween t)
         {
-            Reopen();
             return Add(t, _lastStart);
         }
 
         public Sequence AppendInterval(float interval)
         {
-            Reopen();
             _duration += interval;
             return this;
         }
@@ -71,27 +68,10 @@ namespace DG.Tweening
         private Sequence Add(Tween t, float start)
         {
             DOTween.Unregister(t);
-            t._parent = this;
             t._start = start;
             _items.Add(t);
             _duration = Math.Max(_duration, start + t.FullDuration);
             return this;
-        }
-
-        // A finished sequence that gets more items starts a new run from now (GhostObject adds a
-        // step to its sequences every tick).
-        private void Reopen()
-        {
-            if (!_complete || !_active)
-            {
-                return;
-            }
-            _items.Clear();
-            _position = 0f;
-            _duration = 0f;
-            _lastStart = 0f;
-            _complete = false;
-            DOTween.Register(this);
         }
     }
 }

@@ -41,9 +41,10 @@ namespace DG.Tweening
             }, new[] { endValue }, duration);
         }
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        // FastBeyond360: turns all the way to the end value, full turns included.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return new Tweener(target, () => F(target.eulerAngles), v => target.eulerAngles = V(v), F(endValue), duration, true);
+            return new Tweener(target, () => F(target.eulerAngles), v => target.eulerAngles = V(v), F(endValue), duration, mode != RotateMode.FastBeyond360);
         }
 
         // LocalAxisAdd: endValue is a rotation added about the local axes, not a target orientation.

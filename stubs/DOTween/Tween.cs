@@ -22,18 +22,15 @@ namespace DG.Tweening
     public enum RotateMode
     {
         Fast,
+        FastBeyond360,
         LocalAxisAdd,
     }
 
     public abstract class Tween
     {
-        // Called directly by the game on a running tween (GhostObject): finishes it at once.
-        public TweenCallback onKill;
-
         internal TweenCallback _onUpdate;
         internal TweenCallback _onComplete;
         internal object _target;
-        internal Sequence _parent;
         internal float _start;
         internal float _position;
         internal float _armedAt;
@@ -46,13 +43,7 @@ namespace DG.Tweening
         protected Tween(object target)
         {
             _target = target;
-            onKill = Complete;
             DOTween.Register(this);
-        }
-
-        internal bool IsRelative
-        {
-            get { return _relative || (_parent != null && _parent.IsRelative); }
         }
 
         internal abstract float FullDuration { get; }
@@ -166,8 +157,8 @@ namespace DG.Tweening
             _to = new float[_from.Length];
             for (int i = 0; i < _from.Length; i++)
             {
-                float change = IsRelative ? _end[i] : _end[i] - _from[i];
-                if (_angles && !IsRelative)
+                float change = _relative ? _end[i] : _end[i] - _from[i];
+                if (_angles && !_relative)
                 {
                     // Shortest way round, never more than half a turn.
                     change -= 360f * (float)Math.Round(change / 360f);

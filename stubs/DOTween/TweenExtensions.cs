@@ -24,7 +24,7 @@ namespace DG.Tweening
             return t;
         }
 
-        // The end value is an offset from the start value (on a sequence: for all its tweens).
+        // The end value is an offset from the start value (no effect on a sequence).
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween
         {
             t._relative = isRelative;

@@ -85,6 +85,10 @@ public class MainMenuTests : PlayerFixture
         Assert.Contains("toast:", log);
         Run("tap " + Garage + "btnWatchAds");
         Assert.Contains("\"carList\":[true,true,true,", Save);
+
+        // Opened again on the car in use, the right arrow goes on to the car after it.
+        Run("tap " + Garage + "btnClose", "tap " + Menu + "imgSide_r/btnGarage_r", "tap " + Garage + "btnRight");
+        Assert.True(GameObject.Find(Garage + "TogglePanel/tglCar3").GetComponent<UnityEngine.UI.Toggle>().isOn);
     }
 
     [Fact]

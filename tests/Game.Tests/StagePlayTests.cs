@@ -58,7 +58,10 @@ public class StagePlayTests : PlayerFixture
         Assert.True(Shown(Result + "pnlStage_Win/imgStar3"));
         Assert.True(Shown(Result + "pnlReward/pnlItem"));
         Assert.Contains("\"starList\":[3]", Save);
-        Run("wait 3", "tap " + Result + "pnlBtns/btnExit", "wait 0.2");
+        Run("wait 3");
+        Assert.Equal(Vector3.one, GameObject.Find(Result + "pnlStage_Win/imgStar3").transform.localScale);
+        Assert.True(Shown(Result + "pnlRewardBtn/btnVideoReward"));
+        Run("tap " + Result + "pnlBtns/btnExit", "wait 0.2");
         Assert.Contains("ScrollList/StageItem2 [button]", Player.Screen());
     }
 
@@ -161,6 +164,7 @@ public class StagePlayTests : PlayerFixture
         Gear(-96);
         Drive(2.6f);
         Assert.Equal(gold + Consts.MetaInfo.stageCoin, MainManager.Instance.GetUserGold());
+        Assert.Contains("\"stageGoldList\":[1]", Save);
         Assert.Equal(0, GameView.GetCrashCount());
         Assert.True(Shown(View + "pnlParkingInfo/pnlLife/star/imgOn"));
 
@@ -218,6 +222,8 @@ public class StagePlayTests : PlayerFixture
         Run("tap " + View + "pnlBtns/btnCamera", "tap " + View + "pnlBtns/btnCamera", "tap " + View + "pnlBtns/btnCamera");
         Assert.True(Shown(View + "imgFront") && Shown(View + "leftMirror") && Shown(View + "rightMirror") && Shown(View + "backMirror"));
         Assert.NotNull(GameObject.Find("LeftCamera"));
+        Camera back = GameObject.Find("BackCamera").GetComponent<Camera>();
+        Assert.Equal(Matrix4x4.Perspective(back.fieldOfView, back.aspect, back.nearClipPlane, back.farClipPlane)[1, 1], back.projectionMatrix[1, 1]);
         Run("tap " + View + "pnlBtns/btnCamera");
         Assert.False(Shown(View + "imgFront") || Shown(View + "backMirror"));
         Gear(32);
