@@ -255,28 +255,28 @@ public class AdaptManager : MonoSingleton<AdaptManager>
 
     public void Receive(int type, int intData, string[] strData, byte[] byteData)
     {
-        switch(type)
+        switch((Consts.RECVTYPE)type)
         {
-            case 0:
+            case Consts.RECVTYPE.APPNAME:
                 MainManager.Instance.appName = strData[0];
                 break;
-            case 1:
+            case Consts.RECVTYPE.APPVERSION:
                 MainManager.Instance.appVersion = strData[0];
                 break;
-            case 2:
+            case Consts.RECVTYPE.LANGUAGE:
                 MainManager.Instance.language = (Consts.LANGUAGE)intData;
                 TextManager.Instance.ReadTextData(MainManager.Instance.language);            
                 break;
-            case 3:
+            case Consts.RECVTYPE.NATION:
                 MainManager.Instance.nation = strData[0];
                 break;
-            case 4:
+            case Consts.RECVTYPE.INAPPLIST:
                 for(int i=0; i<strData.Length; i++)
                 {
                     MainManager.Instance.InAppPriceList[i] = strData[i];
                 }
                 break;
-            case 5:         // SignIn
+            case Consts.RECVTYPE.LOGIN:         // SignIn
                 MainManager.Instance.signIn = true;
                 MainManager.Instance.CheckAchievement(-1);
                 MainManager.Instance.CheckLeaderboard(-1);
@@ -286,7 +286,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     popup.Refresh();
                 }
                 break;
-            case 6:         // SignOut
+            case Consts.RECVTYPE.LOGOUT:         // SignOut
                 MainManager.Instance.signIn = false;
                 if (UIManager.Instance.IsTopView(GameCenterPopup.GetViewName()))
                 {
@@ -294,7 +294,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     popup.Refresh();
                 }
                 break;
-            case 7:         // VideoReady
+            case Consts.RECVTYPE.ADS_READY:         // VideoReady
                 Debug.Log("AdsReadyReceive");
                 MainManager.Instance.SetVideoAds(true, 1);
                 MainView mainView = UIManager.Instance.GetView<MainView>();
@@ -309,7 +309,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     popup2.Refresh_RewardBtns();
                 }
                 break;
-            case 8:         // VideoComplete
+            case Consts.RECVTYPE.ADS_REWARD:         // VideoComplete
                 MainManager.Instance.AddGold(Consts.MetaInfo.adsVideoGold);
                 MainManager.Instance.SetVideoAds(false, 0);
                 MainManager.Instance.SetVideoAds(false, 1);
@@ -326,7 +326,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     popup3.Refresh_RewardBtns();
                 }
                 break;
-            case 9:         // InappPurchase
+            case Consts.RECVTYPE.INAPP_PURCHASE:         // InappPurchase
                 MainManager.Instance.BuyInapp(intData);
                 MainView mainView3 = UIManager.Instance.GetView<MainView>();
                 if (mainView3 != null)
@@ -339,7 +339,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     shopView.Refresh();
                 }
                 break;
-            case 10:        // GooglePlaySaveLoad
+            case Consts.RECVTYPE.SAVEDGAME_LOAD:        // GooglePlaySaveLoad
                 if (strData[0].CompareTo(string.Empty) != 0)
                 {
                     Consts.UserInfo recvInfo = JsonUtility.FromJson<Consts.UserInfo>(strData[0]);
@@ -358,7 +358,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     }
                 }
                 break;
-            case 11:        // UnityAds Reward
+            case Consts.RECVTYPE.REWARD:        // UnityAds Reward
                 if (intData > 0)
                 {
                     MainManager.Instance.AddGold(intData);
@@ -393,7 +393,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     UIManager.Instance.Show<MessagePopup>(param);
                 }
                 break;
-            case 12:
+            case Consts.RECVTYPE.GAME_MATCHROOMCREATE:
                 string matchNation1 = strData[0];
                 string matchName1 = strData[1];
                 Dictionary<string, object> pararm = new Dictionary<string, object>();
@@ -401,7 +401,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                 pararm.Add("name1", matchName1);
                 UIManager.Instance.Show<MultiMatchPopup>(pararm);
                 break;
-            case 13:
+            case Consts.RECVTYPE.GAME_MATCHREADY:
                 Dictionary<string, object> popup_param = new Dictionary<string, object>();
                 popup_param.Add("isWaiting", true);
                 MultiMatchPopup view = UIManager.Instance.GetView<MultiMatchPopup>();
@@ -410,10 +410,10 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     view.Initialize(popup_param);
                 }
                 break;
-            case 14:
+            case Consts.RECVTYPE.GAME_MAPINDEX:
                 SendMultiplay_MapIndex();
                 break;
-            case 15:
+            case Consts.RECVTYPE.GAME_MATCHSTART:
                 MainManager.Instance.multiPlaying = true;
                 MainManager.Instance.multiEnemyDisconnect = false;
                 MainManager.Instance.multiEnemyRematch = false;
@@ -440,14 +440,14 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     SceneLoader.Instance.SceneLoad(GameScene.GetScenePath(), matchMap2, GameMode.GM_MULTI, false, pararm2);
                 }
                 break;
-            case 16:
+            case Consts.RECVTYPE.GAME_CROSSDATA:
                 GameView gameView = UIManager.Instance.GetView<GameView>();
                 if (gameView != null)
                 {
                     gameView.RecvGhostData(strData[0]);
                 }
                 break;
-            case 17:
+            case Consts.RECVTYPE.GAME_REMATCH:
                 MainManager.Instance.multiEnemyRematch = true;
                 MainManager.Instance.multiEnemyDisconnect = false;
                 if (MainManager.Instance.multiMyRematch && MainManager.Instance.multiEnemyRematch)
@@ -456,7 +456,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                 }
                 AdaptManager.Instance.SendToastMessage(TextManager.Instance.GetText(TextList.MULTI_REMATCH));
                 break;
-            case 18:
+            case Consts.RECVTYPE.GAME_SELFDISCONNECT:
                 if (MainManager.Instance.multiPlaying && !MainManager.Instance.multiEnemyDisconnect)
                 {
                     AdaptManager.Instance.SendToastMessage(TextManager.Instance.GetText(TextList.MULTI_CONNECTLOST));
@@ -479,7 +479,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     UIManager.Instance.GetView<GameResultPopup>().Refresh_Multi();
                 }
                 break;
-            case 19:
+            case Consts.RECVTYPE.GAME_ENEMYDISCONNECT:
                 if (MainManager.Instance.multiPlaying && !MainManager.Instance.multiEnemyDisconnect)
                 {
                     AdaptManager.Instance.SendToastMessage(TextManager.Instance.GetText(TextList.MULTI_LEFTROOM));
@@ -502,7 +502,7 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                     UIManager.Instance.GetView<GameResultPopup>().Refresh_Multi();
                 }
                 break;
-            case 20:        // AudioFocusChanged
+            case Consts.RECVTYPE.IOS_SOUND:        // AudioFocusChanged
                 if (intData == 0)
                 {
                     AudioManager.Instance.SetVolumeBGM(0f);
