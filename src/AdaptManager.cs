@@ -396,10 +396,10 @@ public class AdaptManager : MonoSingleton<AdaptManager>
             case Consts.RECVTYPE.GAME_MATCHROOMCREATE:
                 string matchNation1 = strData[0];
                 string matchName1 = strData[1];
-                Dictionary<string, object> pararm = new Dictionary<string, object>();
-                pararm.Add("nation1", matchNation1);
-                pararm.Add("name1", matchName1);
-                UIManager.Instance.Show<MultiMatchPopup>(pararm);
+                Dictionary<string, object> matchParam = new Dictionary<string, object>();
+                matchParam.Add("nation1", matchNation1);
+                matchParam.Add("name1", matchName1);
+                UIManager.Instance.Show<MultiMatchPopup>(matchParam);
                 break;
             case Consts.RECVTYPE.GAME_MATCHREADY:
                 Dictionary<string, object> popup_param = new Dictionary<string, object>();
@@ -418,26 +418,26 @@ public class AdaptManager : MonoSingleton<AdaptManager>
                 MainManager.Instance.multiEnemyDisconnect = false;
                 MainManager.Instance.multiEnemyRematch = false;
                 MainManager.Instance.multiMyRematch = false;
-                string matchNation11 = strData[0];
-                string matchName12 = strData[1];
-                string matchNation21 = strData[2];
-                string matchName22 = strData[3];
-                int matchMap2 = ParkUtils.ToInt(strData[4]);
-                Dictionary<string, object> pararm2 = new Dictionary<string, object>();
-                pararm2.Add("nation1", matchNation11);
-                pararm2.Add("name1", matchName12);
-                pararm2.Add("nation2", matchNation21);
-                pararm2.Add("name2", matchName22);
-                pararm2.Add("mapIndex", matchMap2);
+                string nation1 = strData[0];
+                string name1 = strData[1];
+                string nation2 = strData[2];
+                string name2 = strData[3];
+                int mapIndex = ParkUtils.ToInt(strData[4]);
+                Dictionary<string, object> startParam = new Dictionary<string, object>();
+                startParam.Add("nation1", nation1);
+                startParam.Add("name1", name1);
+                startParam.Add("nation2", nation2);
+                startParam.Add("name2", name2);
+                startParam.Add("mapIndex", mapIndex);
                 MultiMatchPopup matchPopup = UIManager.Instance.GetView<MultiMatchPopup>();
                 if (matchPopup != null)
                 {
-                    matchPopup.Initialize(pararm2);
+                    matchPopup.Initialize(startParam);
                 }
                 else
                 {
-                    pararm2.Add("isRealMulti", matchMap2 != -1);
-                    SceneLoader.Instance.SceneLoad(GameScene.GetScenePath(), matchMap2, GameMode.GM_MULTI, false, pararm2);
+                    startParam.Add("isRealMulti", mapIndex != -1);
+                    SceneLoader.Instance.SceneLoad(GameScene.GetScenePath(), mapIndex, GameMode.GM_MULTI, false, startParam);
                 }
                 break;
             case Consts.RECVTYPE.GAME_CROSSDATA:
