@@ -452,11 +452,11 @@ public class GameResultPopup : ViewBase
         }
     }
 
-    public void Refresh_Gold(int gold, bool isImmidiatly = true)
+    public void Refresh_Gold(int gold, bool isImmediate = true)
     {
         // Immediate mode shows the given value as the absolute total. Animated mode treats it as
         // an amount to add to the label.
-        if (isImmidiatly) { _lblGold.text = gold.ToString(); }
+        if (isImmediate) { _lblGold.text = gold.ToString(); }
         else
         {
             // Completing the previous count first puts its final value in the label before the

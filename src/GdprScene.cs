@@ -20,7 +20,7 @@ public class GdprScene : MonoBehaviour
     if (GdprManager.Instance.isNoCountryCode && GdprManager.Instance.isGdprIpChecking)
     {
       _loadingPanel.SetActive(true);
-      StartCoroutine(checkLoadingInticator());
+      StartCoroutine(checkLoadingIndicator());
     }
   }
 
@@ -33,7 +33,7 @@ public class GdprScene : MonoBehaviour
     }
   }
 
-  IEnumerator checkLoadingInticator()
+  IEnumerator checkLoadingIndicator()
   {
     // Polls once per frame. During the check it spins the indicator at 180° per second. After the
     // check it hides the panel if the consent popup is up, and otherwise loads the next scene.

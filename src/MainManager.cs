@@ -481,7 +481,7 @@ public class MainManager : MonoSingleton<MainManager>
 
         var afterScore = _userInfo.rewardScore;
 
-        List<int> _receveList = new List<int>();
+        List<int> _receiveList = new List<int>();
 
         int i = 0;
         int sum = 0;
@@ -491,21 +491,21 @@ public class MainManager : MonoSingleton<MainManager>
 
             if (beforeScore < sum && sum <= afterScore)
             {
-                _receveList.Add((int)(Consts.MetaInfo.RewardItemList[i].x));
+                _receiveList.Add((int)(Consts.MetaInfo.RewardItemList[i].x));
             }
             i = (i + 1) % (Consts.MetaInfo.RewardItemList.Count);
         }
         while (sum <= afterScore);
 
-        for (int j = 0; j < _receveList.Count; j++)
+        for (int j = 0; j < _receiveList.Count; j++)
         {
-            if (_receveList[j] < 10)
+            if (_receiveList[j] < 10)
             {   // item
-                AddItem(0, _receveList[j]);
+                AddItem(0, _receiveList[j]);
             }
             else
             {    // gold
-                AddGold(_receveList[j]);
+                AddGold(_receiveList[j]);
             }
         }
 
@@ -638,7 +638,7 @@ public class MainManager : MonoSingleton<MainManager>
         var last = new System.DateTime(_userInfo.lastAccessTimeReward);
         var elapsed = before - last;
 
-        return elapsed.TotalSeconds > Consts.MetaInfo.timeRewarDealyTime;
+        return elapsed.TotalSeconds > Consts.MetaInfo.timeRewardDelayTime;
     }
 
     public bool GetTimeReward()

@@ -78,7 +78,7 @@ public class MessagePopup : ViewBase {
 		} if(options.ContainsKey("ok")) {
 			_okCallback = options["ok"] as LambdaFunc;
 		}
-		Refrehs();
+		Refresh();
 	}
 
 	public override void BackKeyAction() {
@@ -97,7 +97,7 @@ public class MessagePopup : ViewBase {
 		}
 	}
 
-	protected void Refrehs() {
+	protected void Refresh() {
 		// Both branches set the same position, so the "ads" option currently has no visible
 		// effect.
 		if(_midAds) {

@@ -50,7 +50,7 @@ namespace Consts
         public static List<Vector2> RewardItemList = new List<Vector2>() { new Vector2(1, 10), new Vector2(100, 10), new Vector2(2, 10), new Vector2(300, 20) };
         public static int TimeRewardGold = 100;
         // Seconds between time rewards.
-        public static int timeRewarDealyTime = 600;
+        public static int timeRewardDelayTime = 600;
 
         // Ads
         public static List<int> adsFullAddPointList = new List<int>() { 1, 1, 2 };
