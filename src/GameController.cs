@@ -106,40 +106,40 @@ public class GameController : MonoBehaviour {
                     for (int j = 0; j < family.transform.childCount; j++)
                     {
                         Transform child = family.transform.GetChild(j);
-                        GSE_SubClass neoClass = new GSE_SubClass();
-                        neoClass.Name = child.name;
+                        GSE_SubClass objectInfo = new GSE_SubClass();
+                        objectInfo.Name = child.name;
                         // Player entries are stored as "PlayerCar" whatever the object's own name,
                         // so they always reload from the PlayerCar prefab.
                         if (importList == gSE_MainClass.InGamePlayer)
-                            neoClass.Name = "PlayerCar";
+                            objectInfo.Name = "PlayerCar";
                         // Values are stored as tenths rounded to integers, so precision below 0.1
                         // is lost: x = 3.14 becomes 31 and reloads as 3.1.
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localPosition.x * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localPosition.y * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localPosition.z * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localPosition.x * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localPosition.y * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localPosition.z * 10, 0));
                         // Euler angles come back in 0 to 360, so -10 degrees is stored as 3500 and
                         // reloads as 350.
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localRotation.eulerAngles.x * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localRotation.eulerAngles.y * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localRotation.eulerAngles.z * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localScale.x * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localScale.y * 10, 0));
-                        neoClass.Transform.Add((int)System.Math.Round(child.transform.localScale.z * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localRotation.eulerAngles.x * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localRotation.eulerAngles.y * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localRotation.eulerAngles.z * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localScale.x * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localScale.y * 10, 0));
+                        objectInfo.Transform.Add((int)System.Math.Round(child.transform.localScale.z * 10, 0));
                         // Options are written only for cart or patrol car objects, always in the
                         // order speed, wait time, distance, which matches the reads on load.
                         if (child.GetComponent<CartObject>() != null)
                         {
-                            neoClass.Option.Add((int)System.Math.Round(child.GetComponent<CartObject>()._moveVelo * 10, 0));
-                            neoClass.Option.Add((int)System.Math.Round(child.GetComponent<CartObject>()._waitTime * 10, 0));
-                            neoClass.Option.Add((int)System.Math.Round(child.GetComponent<CartObject>()._distance * 10, 0));
+                            objectInfo.Option.Add((int)System.Math.Round(child.GetComponent<CartObject>()._moveVelo * 10, 0));
+                            objectInfo.Option.Add((int)System.Math.Round(child.GetComponent<CartObject>()._waitTime * 10, 0));
+                            objectInfo.Option.Add((int)System.Math.Round(child.GetComponent<CartObject>()._distance * 10, 0));
                         }
                         if (child.GetComponent<PatrolCarObject>() != null)
                         {
-                            neoClass.Option.Add((int)System.Math.Round(child.GetComponent<PatrolCarObject>()._moveVelo * 10, 0));
-                            neoClass.Option.Add((int)System.Math.Round(child.GetComponent<PatrolCarObject>()._waitTime * 10, 0));
-                            neoClass.Option.Add((int)System.Math.Round(child.GetComponent<PatrolCarObject>()._distance * 10, 0));
+                            objectInfo.Option.Add((int)System.Math.Round(child.GetComponent<PatrolCarObject>()._moveVelo * 10, 0));
+                            objectInfo.Option.Add((int)System.Math.Round(child.GetComponent<PatrolCarObject>()._waitTime * 10, 0));
+                            objectInfo.Option.Add((int)System.Math.Round(child.GetComponent<PatrolCarObject>()._distance * 10, 0));
                         }
-                        importList.Add(neoClass);
+                        importList.Add(objectInfo);
                     }
                 }
             }
@@ -167,106 +167,106 @@ public class GameController : MonoBehaviour {
         //오브젝트 Load
         for (int i = 0; i < gSE_MainClass.InGamePlane.Count; i++)
         {
-            GSE_SubClass neoClass = gSE_MainClass.InGamePlane[i];
+            GSE_SubClass objectInfo = gSE_MainClass.InGamePlane[i];
             string type = "Plane";
-            string name = neoClass.Name;
+            string name = objectInfo.Name;
             // The prefab is chosen by the name up to the first space, so a copy named "Tree (1)"
             // loads the "Tree" prefab but keeps its full name.
-            string pureName = neoClass.Name.Split(' ')[0];
+            string pureName = objectInfo.Name.Split(' ')[0];
             // Planes are loaded first, then Player, Object and MissionObject; this differs from
             // the order in which groups were read.
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)neoClass.Transform[0]), (float)neoClass.Transform[1], ((float)neoClass.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)neoClass.Transform[3]), (float)neoClass.Transform[4], (float)neoClass.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)neoClass.Transform[6]), (float)neoClass.Transform[7], ((float)neoClass.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
+            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
                 // Options are read only when the fresh prefab carries the component, and assume
                 // the saved entry holds three options in the same order.
-                temp.GetComponent<CartObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<CartObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<CartObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<CartObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<CartObject>()._distance = objectInfo.Option[2] / 10f;
             }
             if (temp.GetComponent<PatrolCarObject>() != null)
             {
-                temp.GetComponent<PatrolCarObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<PatrolCarObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<PatrolCarObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<PatrolCarObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<PatrolCarObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<PatrolCarObject>()._distance = objectInfo.Option[2] / 10f;
             }
         }
         for (int i = 0; i < gSE_MainClass.InGamePlayer.Count; i++)
         {
-            GSE_SubClass neoClass = gSE_MainClass.InGamePlayer[i];
+            GSE_SubClass objectInfo = gSE_MainClass.InGamePlayer[i];
             string type = "Player";
-            string name = neoClass.Name;
-            string pureName = neoClass.Name.Split(' ')[0];
+            string name = objectInfo.Name;
+            string pureName = objectInfo.Name.Split(' ')[0];
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)neoClass.Transform[0]), (float)neoClass.Transform[1], ((float)neoClass.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)neoClass.Transform[3]), (float)neoClass.Transform[4], (float)neoClass.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)neoClass.Transform[6]), (float)neoClass.Transform[7], ((float)neoClass.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
+            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
-                temp.GetComponent<CartObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<CartObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<CartObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<CartObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<CartObject>()._distance = objectInfo.Option[2] / 10f;
             }
             if (temp.GetComponent<PatrolCarObject>() != null)
             {
-                temp.GetComponent<PatrolCarObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<PatrolCarObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<PatrolCarObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<PatrolCarObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<PatrolCarObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<PatrolCarObject>()._distance = objectInfo.Option[2] / 10f;
             }
         }
 
         for (int i = 0; i < gSE_MainClass.InGameObject.Count; i++)
         {
-            GSE_SubClass neoClass = gSE_MainClass.InGameObject[i];
+            GSE_SubClass objectInfo = gSE_MainClass.InGameObject[i];
             string type = "Object";
-            string name = neoClass.Name;
-            string pureName = neoClass.Name.Split(' ')[0];
+            string name = objectInfo.Name;
+            string pureName = objectInfo.Name.Split(' ')[0];
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)neoClass.Transform[0]), (float)neoClass.Transform[1], ((float)neoClass.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)neoClass.Transform[3]), (float)neoClass.Transform[4], (float)neoClass.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)neoClass.Transform[6]), (float)neoClass.Transform[7], ((float)neoClass.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
+            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
-                temp.GetComponent<CartObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<CartObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<CartObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<CartObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<CartObject>()._distance = objectInfo.Option[2] / 10f;
             }
             if (temp.GetComponent<PatrolCarObject>() != null)
             {
-                temp.GetComponent<PatrolCarObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<PatrolCarObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<PatrolCarObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<PatrolCarObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<PatrolCarObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<PatrolCarObject>()._distance = objectInfo.Option[2] / 10f;
             }
         }
 
         for (int i = 0; i < gSE_MainClass.InGameMissionObject.Count; i++)
         {
-            GSE_SubClass neoClass = gSE_MainClass.InGameMissionObject[i];
+            GSE_SubClass objectInfo = gSE_MainClass.InGameMissionObject[i];
             string type = "MissionObject";
-            string name = neoClass.Name;
-            string pureName = neoClass.Name.Split(' ')[0];
+            string name = objectInfo.Name;
+            string pureName = objectInfo.Name.Split(' ')[0];
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)neoClass.Transform[0]), (float)neoClass.Transform[1], ((float)neoClass.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)neoClass.Transform[3]), (float)neoClass.Transform[4], (float)neoClass.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)neoClass.Transform[6]), (float)neoClass.Transform[7], ((float)neoClass.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
+            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
-                temp.GetComponent<CartObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<CartObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<CartObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<CartObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<CartObject>()._distance = objectInfo.Option[2] / 10f;
             }
             if (temp.GetComponent<PatrolCarObject>() != null)
             {
-                temp.GetComponent<PatrolCarObject>()._moveVelo = neoClass.Option[0] / 10f;
-                temp.GetComponent<PatrolCarObject>()._waitTime = neoClass.Option[1] / 10f;
-                temp.GetComponent<PatrolCarObject>()._distance = neoClass.Option[2] / 10f;
+                temp.GetComponent<PatrolCarObject>()._moveVelo = objectInfo.Option[0] / 10f;
+                temp.GetComponent<PatrolCarObject>()._waitTime = objectInfo.Option[1] / 10f;
+                temp.GetComponent<PatrolCarObject>()._distance = objectInfo.Option[2] / 10f;
             }
         }
     }

@@ -43,7 +43,7 @@ public class GameView : ViewBase
     protected Transform _rightMirror;
     protected Transform _backMirror;
 
-    private GamePhase _gP;
+    private GamePhase _gamePhase;
     private GameMode _gameMode;
     private int _crashCount;
     private int _remainMissionCount;
@@ -208,7 +208,7 @@ public class GameView : ViewBase
         // the timer only records.
         if (_gameMode == GameMode.GM_CHALLENGE || _gameMode == GameMode.GM_MULTI)
         {
-            if (_gP == GamePhase.GP_PLAYING)
+            if (_gamePhase == GamePhase.GP_PLAYING)
             {
                 RunGameAction(GameAction.GA_GAMECLEAR);
             }
@@ -367,7 +367,7 @@ public class GameView : ViewBase
         // This is called before the timeScale pause so the mission count and maximum are set
         // before any popup shows.
         RefreshMission(false);
-        _gP = GamePhase.GP_START;
+        _gamePhase = GamePhase.GP_START;
         // The game stays frozen and the view is moved off screen at 3000 until the start popup
         // chain runs the lambda.
         Time.timeScale = 0;
@@ -380,7 +380,7 @@ public class GameView : ViewBase
         transform.localPosition = Vector3.one * 3000;
         Consts.LambdaFunc lambda = () =>
         {
-            _gP = GamePhase.GP_PLAYING;
+            _gamePhase = GamePhase.GP_PLAYING;
             Time.timeScale = 1f;
             MonoSingleton<AudioManager>.Instance.PlaySFX("Sounds/SFX/Sn24");
             if (_gameMode == GameMode.GM_STAGE && Consts.MetaInfo.debugRecord)
@@ -569,7 +569,7 @@ public class GameView : ViewBase
 
     public void Refresh()
     {
-        if (_gP != GamePhase.GP_GAMEEND)
+        if (_gamePhase != GamePhase.GP_GAMEEND)
         {
             MonoSingleton<AudioManager>.Instance.PlayBGM("Sounds/BGM/Sn21");
         }
@@ -712,7 +712,7 @@ public class GameView : ViewBase
             _lblTimer.text = ((int)_playTime).ToString();
         }
 
-        if (_gP == GamePhase.GP_PLAYING)
+        if (_gamePhase == GamePhase.GP_PLAYING)
         {
             if (!MonoSingleton<AudioManager>.Instance.IsPlayingSFX("Sounds/SFX/Sn1"))
             {
@@ -724,7 +724,7 @@ public class GameView : ViewBase
             MonoSingleton<AudioManager>.Instance.StopSFX("Sounds/SFX/Sn1");
         }
 
-        if (_isTutorial && _gP == GamePhase.GP_PLAYING)
+        if (_isTutorial && _gamePhase == GamePhase.GP_PLAYING)
         {
             if (_isOnParkingArea)
             {
@@ -794,7 +794,7 @@ public class GameView : ViewBase
             _imgTutoPointer.Hide();
         }
 
-        if (_gP == GamePhase.GP_PLAYING)
+        if (_gamePhase == GamePhase.GP_PLAYING)
         {
             int cnt = 0;
             if (_gameMode == GameMode.GM_STAGE)
@@ -998,9 +998,9 @@ public class GameView : ViewBase
                 {
                     // The game-end phase makes this run only once per round, even when Refresh and
                     // TimerUpdate both call it.
-                    if (_gP != GamePhase.GP_GAMEEND)
+                    if (_gamePhase != GamePhase.GP_GAMEEND)
                     {
-                        _gP = GamePhase.GP_GAMEEND;
+                        _gamePhase = GamePhase.GP_GAMEEND;
                         Refresh();
                         if (_gameMode == GameMode.GM_STAGE)
                         {
@@ -1313,7 +1313,7 @@ public class GameView : ViewBase
                         Time.timeScale = 1;
                         _continueCount++;
                         _crashCount = 0;
-                        _gP = GamePhase.GP_PLAYING;
+                        _gamePhase = GamePhase.GP_PLAYING;
                         Refresh();
                     }
                     else
@@ -1321,7 +1321,7 @@ public class GameView : ViewBase
                         Dictionary<string, object> dic = new Dictionary<string, object>();
                         dic.Add("exit", (Consts.LambdaFunc)(() =>
                         {
-                            _gP = GamePhase.GP_PLAYING;
+                            _gamePhase = GamePhase.GP_PLAYING;
                             RunGameAction(GameAction.GA_GAMECLEAR);
                         }));
                         dic.Add("isGold", true);

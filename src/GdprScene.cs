@@ -56,11 +56,11 @@ public class GdprScene : MonoBehaviour
           else
           {
             bool isFirstTime = MainManager.Instance.isFirstTime;
-            bool ratingOk = MoreManager.Instance.isMoreViewOk();
+            bool moreViewOk = MoreManager.Instance.isMoreViewOk();
 
             // First launch or a failing more-view check goes to the main scene; otherwise the more
             // scene loads. setAgree uses the same rule.
-            if (isFirstTime || !ratingOk)
+            if (isFirstTime || !moreViewOk)
             {
               MonoSingleton<SceneLoader>.Instance.SceneLoad(MainScene.GetScenePath(), 0, GameMode.GM_STAGE);
             }
@@ -80,9 +80,9 @@ public class GdprScene : MonoBehaviour
     GdprManager.Instance.setAgree();
 
     bool isFirstTime = MainManager.Instance.isFirstTime;
-    bool ratingOk = MoreManager.Instance.isMoreViewOk();
+    bool moreViewOk = MoreManager.Instance.isMoreViewOk();
 
-    if (isFirstTime || !ratingOk)
+    if (isFirstTime || !moreViewOk)
     {
       MonoSingleton<SceneLoader>.Instance.SceneLoad(MainScene.GetScenePath(), 0, GameMode.GM_STAGE);
     }

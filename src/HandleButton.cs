@@ -59,25 +59,25 @@ public class HandleButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
         if (_isHandling)
         {
-            var versus = (eventData.position + new Vector2(-Screen.width / 2f, -Screen.height / 2f));
+            var inputPos = (eventData.position + new Vector2(-Screen.width / 2f, -Screen.height / 2f));
 
             var canvasPos = new Vector2(transform.position.x, transform.position.y) + new Vector2(-1280 / 2, -720 / 2);
 
             var canvasRect = MonoSingleton<UIManager>.Instance.uiRootTransform.GetComponent<RectTransform>().rect;
-            var resize = new Vector2((versus.x * canvasRect.width) / Screen.width, (versus.y * canvasRect.height) / Screen.height);
+            var resize = new Vector2((inputPos.x * canvasRect.width) / Screen.width, (inputPos.y * canvasRect.height) / Screen.height);
 
-            var _versus = resize - canvasPos;
+            var point = resize - canvasPos;
 
-            var angle = Vector2.Angle(_point, _versus);
+            var angle = Vector2.Angle(_point, point);
             // The sign comes from the dot product with _point turned 90 degrees, because
             // Vector2.Angle alone is always positive. A positive sign means a counter-clockwise
             // turn.
-            var sign = (Vector2.Dot(new Vector2(-_point.y, _point.x), _versus) >= 0f ? 1f : -1f);
+            var sign = (Vector2.Dot(new Vector2(-_point.y, _point.x), point) >= 0f ? 1f : -1f);
             _RotZ += angle * sign;
             _RotZ = Mathf.Clamp(_RotZ, -540, 540);
             // Angles are summed one drag event at a time, which lets the total go past 180
             // degrees.
-            _point = _versus;
+            _point = point;
 
             transform.localRotation = Quaternion.Euler(0, 0, _RotZ);
         }
