@@ -59,7 +59,7 @@ public class GameController : MonoBehaviour {
 
         // The view must be shown before GetView can return it, and SetChild2 runs only after the
         // player and mission object are found.
-        _gameView = MonoSingleton<UIManager>.Instance.GetView<GameView>() as GameView;
+        _gameView = MonoSingleton<UIManager>.Instance.GetView<GameView>();
         _carControl = GameObject.Find("Player").GetComponent<PlayerController>();
         _missionObject = transform.Find("MissionObject").gameObject;
 
@@ -81,10 +81,9 @@ public class GameController : MonoBehaviour {
         GSE_MainClass gSE_MainClass = new GSE_MainClass();
         // A missing GameRoot skips serialising, but the reset and load steps below still use
         // gameRoot without a null check.
-        if (gameRoot != null && gameRoot != null)
+        if (gameRoot != null)
         {
-            GameObject par = gameRoot;
-            Transform tran = par.transform;
+            Transform tran = gameRoot.transform;
 
             for (int i = 0; i < tran.childCount; i++)
             {
@@ -177,9 +176,9 @@ public class GameController : MonoBehaviour {
             // the order in which groups were read.
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(objectInfo.Transform[0], objectInfo.Transform[1], objectInfo.Transform[2]) / 10;
+            temp.transform.localEulerAngles = new Vector3(objectInfo.Transform[3], objectInfo.Transform[4], objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(objectInfo.Transform[6], objectInfo.Transform[7], objectInfo.Transform[8]) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
                 // Options are read only when the fresh prefab carries the component, and assume
@@ -203,9 +202,9 @@ public class GameController : MonoBehaviour {
             string pureName = objectInfo.Name.Split(' ')[0];
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(objectInfo.Transform[0], objectInfo.Transform[1], objectInfo.Transform[2]) / 10;
+            temp.transform.localEulerAngles = new Vector3(objectInfo.Transform[3], objectInfo.Transform[4], objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(objectInfo.Transform[6], objectInfo.Transform[7], objectInfo.Transform[8]) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
                 temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;
@@ -228,9 +227,9 @@ public class GameController : MonoBehaviour {
             string pureName = objectInfo.Name.Split(' ')[0];
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(objectInfo.Transform[0], objectInfo.Transform[1], objectInfo.Transform[2]) / 10;
+            temp.transform.localEulerAngles = new Vector3(objectInfo.Transform[3], objectInfo.Transform[4], objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(objectInfo.Transform[6], objectInfo.Transform[7], objectInfo.Transform[8]) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
                 temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;
@@ -253,9 +252,9 @@ public class GameController : MonoBehaviour {
             string pureName = objectInfo.Name.Split(' ')[0];
             GameObject temp = Instantiate(Resources.Load<GameObject>("Prefabs/Ingame/" + type + "/" + pureName), gameRoot.transform.Find(type));
             temp.name = name;
-            temp.transform.localPosition = new Vector3(((float)objectInfo.Transform[0]), (float)objectInfo.Transform[1], ((float)objectInfo.Transform[2])) / 10;
-            temp.transform.localEulerAngles = new Vector3(((float)objectInfo.Transform[3]), (float)objectInfo.Transform[4], (float)objectInfo.Transform[5]) / 10;
-            temp.transform.localScale = new Vector3(((float)objectInfo.Transform[6]), (float)objectInfo.Transform[7], ((float)objectInfo.Transform[8])) / 10;
+            temp.transform.localPosition = new Vector3(objectInfo.Transform[0], objectInfo.Transform[1], objectInfo.Transform[2]) / 10;
+            temp.transform.localEulerAngles = new Vector3(objectInfo.Transform[3], objectInfo.Transform[4], objectInfo.Transform[5]) / 10;
+            temp.transform.localScale = new Vector3(objectInfo.Transform[6], objectInfo.Transform[7], objectInfo.Transform[8]) / 10;
             if (temp.GetComponent<CartObject>() != null)
             {
                 temp.GetComponent<CartObject>()._moveVelo = objectInfo.Option[0] / 10f;

@@ -4,7 +4,6 @@ using LitJson;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using System;
 
 /// <summary>
 /// Settings panel that slides in from the left over a fading backdrop; every handler first checks
@@ -279,14 +278,7 @@ public class GameOptionPopup : ViewBase
 		ParkUtils.PlayClickAction(_btnFacebook.transform);
 		ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
 
-		Action action = new Action(
-			delegate ()
-			{
-				MonoSingleton<AdaptManager>.Instance.SendFacebook();
-			}
-		);
-
-		action();
+		MonoSingleton<AdaptManager>.Instance.SendFacebook();
 
 		Debug.Log("OnClickFacebook");
 	}
@@ -306,14 +298,7 @@ public class GameOptionPopup : ViewBase
 		ParkUtils.PlayClickAction(_btnYoutube.transform);
 		ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
 
-		Action action = new Action(
-			delegate ()
-			{
-				MonoSingleton<AdaptManager>.Instance.SendYoutube();
-			}
-		);
-
-		action();
+		MonoSingleton<AdaptManager>.Instance.SendYoutube();
 
 		Debug.Log("OnClickYoutube");
 	}
@@ -333,14 +318,7 @@ public class GameOptionPopup : ViewBase
 		ParkUtils.PlayClickAction(_btnReward.transform);
 		ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
 
-		Action action = new Action(
-			delegate ()
-			{
-				MonoSingleton<AdaptManager>.Instance.SendReward();
-			}
-		);
-
-		action();
+		MonoSingleton<AdaptManager>.Instance.SendReward();
 
 		Debug.Log("OnClickReward");
 	}
@@ -360,14 +338,7 @@ public class GameOptionPopup : ViewBase
 		ParkUtils.PlayClickAction(_btnReview.transform);
 		ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
 
-		Action action = new Action(
-			delegate ()
-			{
-				MonoSingleton<AdaptManager>.Instance.SendReview(MonoSingleton<MainManager>.Instance.packageName);
-			}
-		);
-
-		action();
+		MonoSingleton<AdaptManager>.Instance.SendReview(MonoSingleton<MainManager>.Instance.packageName);
 
 		Debug.Log("OnClickReview");
 	}
@@ -387,14 +358,7 @@ public class GameOptionPopup : ViewBase
 		ParkUtils.PlayClickAction(_btnHelp.transform);
 		ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
 
-		Action action = new Action(
-			delegate ()
-			{
-				MonoSingleton<AdaptManager>.Instance.SendHelp();
-			}
-		);
-
-		action();
+		MonoSingleton<AdaptManager>.Instance.SendHelp();
 
 		Debug.Log("OnClickHelp");
 	}
@@ -414,14 +378,7 @@ public class GameOptionPopup : ViewBase
 		ParkUtils.PlayClickAction(_btnShare.transform);
 		ParkUtils.PlayClickSound("Sounds/SFX/Sn5");
 
-		Action action = new Action(
-			delegate ()
-			{
-				MonoSingleton<AdaptManager>.Instance.SendShare();
-			}
-		);
-
-		action();
+		MonoSingleton<AdaptManager>.Instance.SendShare();
 		
 		Debug.Log("OnClickShare");
 	}

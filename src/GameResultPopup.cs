@@ -267,7 +267,7 @@ public class GameResultPopup : ViewBase
 
                 // Stars already earned before this round show at once. The try blocks skip any
                 // count above the list size instead of throwing.
-                for (int iLoop1 = 0; iLoop1 < _star; iLoop1++) { try { _imgStar[iLoop1].gameObject.SetActive(true); } catch (Exception ex) {} }
+                for (int iLoop1 = 0; iLoop1 < _star; iLoop1++) { try { _imgStar[iLoop1].gameObject.SetActive(true); } catch (Exception) {} }
                 for (int iLoop1 = _star; iLoop1 < _star2; iLoop1++)
                 {
                     try
@@ -294,7 +294,7 @@ public class GameResultPopup : ViewBase
                         // when timeScale is 0.
                         sequence_star.SetUpdate(true).OnComplete(() => { Refresh_RewardBtns(); });
                     }
-                    catch (Exception ex) { }
+                    catch (Exception) { }
                 }
                 // Slots beyond the new total are hidden. This loop is not guarded, so _star2 must
                 // be between 0 and 3.

@@ -72,8 +72,7 @@ public class GameScene : MonoBehaviour
 
         LoadingPopup popup = MonoSingleton<UIManager>.Instance.Show<LoadingPopup>();
 
-        GameObject root = null;
-        root = GameObject.Find("GameRoot");
+        GameObject root = GameObject.Find("GameRoot");
 
         if (root == null)
         {
@@ -117,8 +116,7 @@ public class GameScene : MonoBehaviour
         if (gm == GameMode.GM_CHALLENGE)
         {
             GSE_MainClass mapData = null;
-            string path = string.Empty;
-            path = "Json/mapData/challenge";
+            string path = "Json/mapData/challenge";
 
             TextAsset textAsset = Resources.Load<TextAsset>(path);
 

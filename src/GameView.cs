@@ -966,7 +966,7 @@ public class GameView : ViewBase
                         RunGameAction(GameAction.GA_EXIT);
                     }));
                     dic.Add("multi", _gameMode == GameMode.GM_MULTI);
-                    var gamePausePopup = MonoSingleton<UIManager>.Instance.Show<GamePausePopup>(dic);
+                    MonoSingleton<UIManager>.Instance.Show<GamePausePopup>(dic);
                     break;
                 }
             case GameAction.GA_ITEMUSE:

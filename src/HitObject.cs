@@ -33,7 +33,6 @@ public class HitObject : MonoBehaviour
     {
         if (collision.gameObject.layer == LayerMask.NameToLayer("Player"))
         {
-            var transform = this.transform;
             // The parent's Animator and this object's Animation are turned off so they stop
             // driving the transform and physics can move it.
             if (transform.parent.GetComponent<Animator>() != null)
